@@ -1,0 +1,15 @@
+using AutoMapper;
+using Smev.Server.Models.Controllers;
+
+namespace Profiles.Endpoint2
+{
+    public class EndpointProfile : Profile
+    {
+        public EndpointProfile()
+        {
+            // Full type name keeps apart Smev.Server.Endpoint.
+            CreateMap<Smev.Server.Endpoint, EndpointDto>()
+                .ReverseMap();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using AutoMapper;
+using Smev.Server.Models.Controllers;
+using Smev.Server.Quartz;
+
+namespace Profiles.JobMetadata2
+{
+    public class JobMetadataProfile : Profile
+    {
+        public JobMetadataProfile()
+        {
+            // Two-way map between job metadata and its DTO.
+            CreateMap<JobMetadata, JobMetadataDto>()
+                .ReverseMap();
+        }
+    }
+}

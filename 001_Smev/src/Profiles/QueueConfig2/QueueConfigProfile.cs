@@ -1,0 +1,16 @@
+using AutoMapper;
+using Smev.Server;
+using Smev.Server.Models.Controllers;
+
+namespace Profiles.QueueConfig2
+{
+    public class QueueConfigProfile : Profile
+    {
+        public QueueConfigProfile()
+        {
+            // Two-way map between queue settings and their DTO.
+            CreateMap<QueueConfig, QueueConfigDto>()
+                .ReverseMap();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using AutoMapper;
+using Smev.Server;
+using Smev.Server.Models.Controllers;
+
+namespace Profiles.WcfSetting2
+{
+    public class WcfSettingProfile : Profile
+    {
+        public WcfSettingProfile()
+        {
+            // Two-way map between WCF settings and their DTO.
+            CreateMap<WcfSetting, WcfSettingDto>()
+                .ReverseMap();
+        }
+    }
+}
