@@ -10,7 +10,6 @@ using Microsoft.Extensions.Options;
 using SMEVService;
 using Serilog;
 using Serilog.Sinks.File;
-using Serilog.Sinks.EventLog;
 using Microsoft.Extensions.Hosting.WindowsServices;
 using Smev.Server;
 using Microsoft.Extensions.DependencyModel;

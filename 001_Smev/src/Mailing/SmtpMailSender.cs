@@ -13,9 +13,9 @@ namespace Mailing
     public class SmtpMailSender : IMessageSink
     {
         private readonly IOptionsMonitor<Configuration> _config;
-        private readonly ILogger _logger;
+        private readonly ILogger<SmtpMailSender> _logger;
 
-        public SmtpMailSender(IOptionsMonitor<Configuration> config, ILogger logger)
+        public SmtpMailSender(IOptionsMonitor<Configuration> config, ILogger<SmtpMailSender> logger)
         {
             _config = config;
             _logger = logger;
@@ -52,15 +52,15 @@ namespace Mailing
         /// <returns></returns>
         private SmtpClient CreateClient()
         {
-            // Port is never assigned, so it stays at the SmtpClient default and the SSL check
-            // below compares against that value.
+            // SSL is switched on for the configured ports 587 and 465.
             var smtpClient = new SmtpClient();
 
             // Settings are read through CurrentValue on each send, so edited SMTP settings apply
             // without a restart.
-            smtpClient.Host = _config.CurrentValue.SmtpSetting.Host;
+            smtpClient.Host = _config.CurrentValue.MailSettings.Host;
+            smtpClient.Port = _config.CurrentValue.MailSettings.Port;
             smtpClient.EnableSsl = smtpClient.Port == 587 || smtpClient.Port == 465;
-            smtpClient.Credentials = new System.Net.NetworkCredential(_config.CurrentValue.SmtpSetting.User, _config.CurrentValue.SmtpSetting.Password);
+            smtpClient.Credentials = new System.Net.NetworkCredential(_config.CurrentValue.MailSettings.From, _config.CurrentValue.MailSettings.Password);
 
             return smtpClient;
         }
@@ -75,13 +75,14 @@ namespace Mailing
         {
             var mailMessage = new MailMessage();
 
+            mailMessage.From = new MailAddress(_config.CurrentValue.MailSettings.From);
             mailMessage.IsBodyHtml = false;
             mailMessage.Subject = subject;
             mailMessage.Body = text;
 
             // Add takes one address string, or several separated by commas; an empty or malformed
             // value throws and is caught in Publish.
-            mailMessage.To.Add(_config.CurrentValue.SmtpSetting.MailTo);
+            mailMessage.To.Add(_config.CurrentValue.MailSettings.To);
 
             return mailMessage;
         }

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Smev.Server.Helpers;
 using Smev.Server.Models.Controllers;
 using Smev.Server.Configuration2;
 using System;
@@ -41,7 +40,7 @@ namespace Settings
         /// </summary>
         /// <param name="val"></param>
         /// <returns></returns>
-        public object Get(string val)
+        public object GetSetting(string val)
         {
             // Values are read from the mapped DTO, so only names the DTO indexer knows are valid.
             var smevDecl2 = _mapper.Map<ConfigurationDto>(_config.Value);
@@ -82,7 +81,7 @@ namespace Settings
             var curConfigAsDto = _mapper.Map<ConfigurationDto>(curConfig);
             // The change is applied to a mapped copy, so _config.Value itself is not modified; the
             // new value is seen only after the file is reloaded.
-            curConfigAsDto.SetProperty(marker, val);
+            curConfigAsDto[marker] = val;
 
             SaveConfiguration(curConfigAsDto); // патчим файлик
         }

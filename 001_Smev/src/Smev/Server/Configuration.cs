@@ -1,11 +1,6 @@
 #pragma warning disable 1591
 using Newtonsoft.Json.Converters;
-using QueueCommunication.Messages;
-using ReceivingFromTheRequestProvider;
 using Smev.Server.Quartz;
-using Smev.Support.Common;
-using Smev.Support.Models.Session;
-using Smev.Support.Models.Session.DTO;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -36,6 +31,8 @@ namespace Smev.Server
 		public WcfSetting WcfSetting { get; set; } = new WcfSetting();
 
 		public SmtpSettings MailSettings { get; set; } = new SmtpSettings();
+
+		public LogJobSetting LogJobSetting { get; set; } = new LogJobSetting();
 
 		public Configuration() { }
 

@@ -3,7 +3,7 @@ using System.Net.Http;
 using System.ServiceModel.Channels;
 using System.Text;
 using System.Xml;
-using VCLib.Smev.Services.LoggingMessageInspector;
+using VCLib.Smev.Services;
 using VCLib.Common;
 using Microsoft.Extensions.Logging;
 using Smev.Server.Models;
@@ -42,7 +42,7 @@ namespace Smev.Server
                     address = string.Empty;
                 }
 
-                if (!address.IsNullOrEmpty() && Uri.IsWellFormedUriString(address, UriKind.Absolute))
+                if (!string.IsNullOrEmpty(address) && Uri.IsWellFormedUriString(address, UriKind.Absolute))
                 {
                     Uri uri = new Uri(address);
                     address = uri.Segments[uri.Segments.Length - 1];
@@ -83,13 +83,13 @@ namespace Smev.Server
                 }
 
                 TraceRow row = new TraceRow();
-                row.TimeStamp = TraceKey.K_TS.ToString();
-                row.Source = "message";
-                row.Direction = messageType.ToString();
-                row.Address = address;
-                row.Content = sb.ToString();
+                row.key = TraceKey.K_TS.ToString();
+                row.traceType = "message";
+                row.messageType = messageType.ToString();
+                row.action = address;
+                row.content = sb.ToString();
 
-                Context.System.EventStream.Publish(row);
+                Actors.SmevActorSystem.Current.EventStream.Publish(row);
             }
             catch (Exception ex)
             {

@@ -6,17 +6,8 @@ using System.Security.Cryptography;
 
 using Newtonsoft.Json;
 
-using VCLib.Crypto;
-using VCLib.Data;
 using VCLib.Smev;
-using VCLib.Smev.Base;
-using VCLib.FileSystem;
-using VCLib.WebClient;
 
-using Smev.Server.Data;
-using Smev.Server.Service;
-using Smev.Server.Get;
-using Smev.Server.Send;
 
 namespace Smev.Server
 {

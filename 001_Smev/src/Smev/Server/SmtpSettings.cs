@@ -5,6 +5,7 @@ namespace Smev.Server
     /// </summary>
     public class SmtpSettings
     {
+        public string Host { get; set; }
         public int Port { get; set; }
         public string From { get; set; }
         public string Password { get; set; }

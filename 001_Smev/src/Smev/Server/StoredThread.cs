@@ -1,7 +1,5 @@
 using System;
-using Core.SupportCore.Common;
 using System.Xml;
-using Smev.Support.Models.Session;
 
 namespace Smev.Server
 {
@@ -47,11 +45,11 @@ namespace Smev.Server
             Stopped = smevThreadInfo.Stopped;
             Type = smevThreadInfo.Type;
 
-            To = smevThreadInfo.SingleMessage.GetTo();
-            Content = smevThreadInfo.SingleMessage.GetContent();
-            OutputPath = smevThreadInfo.SingleMessage.GetOutputPath();
+            To = smevThreadInfo.SingleMessage.To;
+            Content = smevThreadInfo.SingleMessage.Content;
+            OutputPath = smevThreadInfo.SingleMessage.OutputTo;
             Name = smevThreadInfo.SingleMessage.Name;
-            MessageID = smevThreadInfo.SingleMessage.GetMessageID();
+            MessageID = smevThreadInfo.SingleMessage.MessageID;
             Version = smevThreadInfo.DataKindInfo.Version;
         }
 

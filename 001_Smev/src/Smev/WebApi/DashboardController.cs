@@ -1,4 +1,3 @@
-using Akka.Actor;
 using AutoMapper;
 using LiteDB;
 using Microsoft.AspNetCore.Mvc;
@@ -12,7 +11,6 @@ using Smev.Server.Models.Controllers;
 using Smev.WebApi;
 using Swashbuckle.AspNetCore.Annotations;
 using System.Security.Cryptography;
-using VCLib.Crypto;
 using VCLib.Smev.Utils;
 
 namespace Smev.WebApi;
@@ -26,7 +24,7 @@ public class DashboardController : BaseApiController
     public DashboardController(IOptions<SmevConfig> options)
         : base()
     {
-        _connectionString = options.Value.GetConnectionString();
+        _connectionString = options.Value.ConnectionString;
     }
 
     [ActionName("info")]
@@ -60,16 +58,16 @@ public class DashboardController : BaseApiController
             var res = requests.Find(x => x.CreateDate >= cts.dtMonth).GroupBy((x) => x.CreateDate.Date).OrderBy((x) => x.Key);
             cts.types.AddRange(requests.Find(x => x.CreateDate >= cts.dtMonth).GroupBy((x) => x.Name).OrderBy((x) => x.Key).Select((x) => x.Key).ToList());
 
-            results.Add("dayInfo", JToken.FromObject(new InfoCounter { Load = dayLoad, Worked = dayWorked, Error = dayError }));
-            results.Add("weekInfo", JToken.FromObject(new InfoCounter { Load = loadWeek, Worked = weekWorked, Error = weekError }));
-            results.Add("monthInfo", JToken.FromObject(new InfoCounter { Load = loadMonth, Worked = monthWorked, Error = monthError }));
+            results.Add("dayInfo", JToken.FromObject(new InfoCounter { countAll = dayLoad, countReceived = dayWorked, countError = dayError }));
+            results.Add("weekInfo", JToken.FromObject(new InfoCounter { countAll = loadWeek, countReceived = weekWorked, countError = weekError }));
+            results.Add("monthInfo", JToken.FromObject(new InfoCounter { countAll = loadMonth, countReceived = monthWorked, countError = monthError }));
 
             JArray meta = [];
             JArray data = [];
 
             for (int i = 0; i < cts.types.Count; i++)
             {
-                meta.Add(JToken.FromObject(new Alias($"f{i}", cts.types[i])));
+                meta.Add(JToken.FromObject(new Alias { alias = $"f{i}", name = cts.types[i] }));
             }
 
             results.Add("meta", meta);
@@ -153,7 +151,7 @@ public class DashboardController : BaseApiController
         {
             var requests = db.GetCollection<T>(collectionName);
             IEnumerable<T> entities = null;
-            Query query = null;
+            BsonExpression query = null;
 
             long totalCount;
 
@@ -161,100 +159,98 @@ public class DashboardController : BaseApiController
             {
                 if (search.Count == 1)
                 {
-                    if (dateFields != null && dateFields.Contains(search[0].FieldName))
+                    if (dateFields != null && dateFields.Contains(search[0].field))
                     {
-                        if (search[0].Value.Contains(","))
+                        if (search[0].value.Contains(","))
                         {
-                            var dts = search[0].Value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                            query = Query.Between(search[0].FieldName, GetBsonValue(search[0].FieldName, dts[0]), GetBsonValue(search[0].FieldName, dts[1]).AsDateTime.AddDays(1), true, true);
+                            var dts = search[0].value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                            query = Query.Between(search[0].field, GetBsonValue(search[0].field, dts[0]), GetBsonValue(search[0].field, dts[1]).AsDateTime.AddDays(1));
                         }
                         else
                         {
-                            query = Query.EQ(search[0].FieldName, GetBsonValue(search[0].FieldName, search[0].Value));
+                            query = Query.EQ(search[0].field, GetBsonValue(search[0].field, search[0].value));
                         }
                     }
-                    else if (textFields != null && textFields.Contains(search[0].FieldName))
+                    else if (textFields != null && textFields.Contains(search[0].field))
                     {
-                        if (search[0].Value.Contains(","))
+                        if (search[0].value.Contains(","))
                         {
-                            var txts = search[0].Value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                            query = Query.In(search[0].FieldName, new BsonArray(txts.Select(x => GetBsonValue(search[0].FieldName, x))));
+                            var txts = search[0].value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                            query = Query.In(search[0].field, new BsonArray(txts.Select(x => GetBsonValue(search[0].field, x))));
                         }
                         else
                         {
-                            query = Query.StartsWith(search[0].FieldName, GetBsonValue(search[0].FieldName, search[0].Value));
+                            query = Query.StartsWith(search[0].field, GetBsonValue(search[0].field, search[0].value).AsString);
                         }
                     }
-                    else if (search[0].Value.Contains(","))
+                    else if (search[0].value.Contains(","))
                     {
                         query = Query.Or(
-                            search[0].Value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries)
-                                .Select(x => Query.EQ(search[0].FieldName, GetBsonValue(search[0].FieldName, x))).ToArray());
+                            search[0].value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries)
+                                .Select(x => Query.EQ(search[0].field, GetBsonValue(search[0].field, x))).ToArray());
                     }
                     else
                     {
-                        query = Query.EQ(search[0].FieldName, GetBsonValue(search[0].FieldName, search[0].Value));
+                        query = Query.EQ(search[0].field, GetBsonValue(search[0].field, search[0].value));
                     }
                 }
                 else
                 {
                     query = Query.And(search.Select(x =>
                         {
-                            if (dateFields != null && dateFields.Contains(x.FieldName))
+                            if (dateFields != null && dateFields.Contains(x.field))
                             {
-                                if (x.Value.Contains(","))
+                                if (x.value.Contains(","))
                                 {
-                                    var dts = x.Value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                                    return Query.Between(x.FieldName, GetBsonValue(x.FieldName, dts[0]),
-                                        GetBsonValue(x.FieldName, dts[1]).AsDateTime.AddDays(1), true, true);
+                                    var dts = x.value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                                    return Query.Between(x.field, GetBsonValue(x.field, dts[0]),
+                                        GetBsonValue(x.field, dts[1]).AsDateTime.AddDays(1));
                                 }
-                                return Query.EQ(x.FieldName, GetBsonValue(x.FieldName, x.Value));
+                                return Query.EQ(x.field, GetBsonValue(x.field, x.value));
 
                             }
-                            if (textFields != null && textFields.Contains(x.FieldName))
+                            if (textFields != null && textFields.Contains(x.field))
                             {
-                                if (x.Value.Contains(","))
+                                if (x.value.Contains(","))
                                 {
-                                    var txts = x.Value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                                    return Query.In(x.FieldName, new BsonArray(txts.Select(y => GetBsonValue(x.FieldName, y))));
+                                    var txts = x.value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                                    return Query.In(x.field, new BsonArray(txts.Select(y => GetBsonValue(x.field, y))));
                                 }
-                                return Query.StartsWith(x.FieldName, GetBsonValue(x.FieldName, x.Value));
+                                return Query.StartsWith(x.field, GetBsonValue(x.field, x.value).AsString);
                             }
-                            if (x.Value.Contains(","))
+                            if (x.value.Contains(","))
                             {
                                 return Query.Or(
-                                    x.Value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries)
-                                        .Select(k => Query.EQ(x.FieldName, GetBsonValue(x.FieldName, k))).ToArray());
+                                    x.value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries)
+                                        .Select(k => Query.EQ(x.field, GetBsonValue(x.field, k))).ToArray());
                             }
-                            return Query.EQ(x.FieldName, GetBsonValue(x.FieldName, x.Value));
+                            return Query.EQ(x.field, GetBsonValue(x.field, x.value));
                         }
                         ).ToArray());
                 }
             }
 
+            var pageQuery = Query.All();
+
             if (order != null && order.Count > 0)
             {
-                requests.EnsureIndex(order[0].ColumnName);
+                requests.EnsureIndex(order[0].field);
 
-                var orderQuery = Query.All(order[0].ColumnName, order[0].Desc ? Query.Descending : Query.Ascending);
-
-                if (query == null)
-                {
-                    query = orderQuery;
-                }
-                else
-                {
-                    query = Query.Or(orderQuery, query);
-                }
+                pageQuery = Query.All(order[0].field, order[0].desc ? Query.Descending : Query.Ascending);
             }
 
-            entities = query == null ? requests.Find(Query.All(), skip, limit) : requests.Find(query, skip, limit);
+            if (query != null)
+            {
+                pageQuery.Where.Add(query);
+            }
 
-            totalCount = query == null ? requests.LongCount(Query.All()) : requests.LongCount(query);
+            entities = requests.Find(pageQuery, skip, limit);
+
+            totalCount = query == null ? requests.LongCount() : requests.LongCount(query);
 
             var result = new ResultGetPage();
-            result.TotalCount = totalCount;
-            result.Entities = entities;
+            result.total = totalCount;
+            result.content = entities;
             var settings = new JsonSerializerSettings();
             settings.DateFormatString = "yyyy-MM-dd HH:mm:ss";
             return new JsonStringResult(JsonConvert.SerializeObject(result, settings));
@@ -273,10 +269,10 @@ public class DashboardController : BaseApiController
 
             var statuses = new List<Status>();
 
-            statuses.Add(new Status { Id = 0, Name = "Принят" });
-            statuses.Add(new Status { Id = 1, Name = "Обработан" });
-            statuses.Add(new Status { Id = 2, Name = "Обработан (шаблон)" });
-            statuses.Add(new Status { Id = 3, Name = "Ошибка" });
+            statuses.Add(new Status { id = 0, name = "Принят" });
+            statuses.Add(new Status { id = 1, name = "Обработан" });
+            statuses.Add(new Status { id = 2, name = "Обработан (шаблон)" });
+            statuses.Add(new Status { id = 3, name = "Ошибка" });
 
             return Json(new ResultGetTypes() { Names = arr, Statuses = statuses });
         }

@@ -29,21 +29,21 @@ namespace Smev.WebApi
         {
             // The result is wrapped in an object with a single "settings" property, so clients
             // read response.settings, not the bare configuration.
-            return Ok(new {settings = _settingsService.GetCurrentSettings()});
+            return Ok(new {settings = _settingsService.GetConfiguration()});
         }
         
         [ActionName("sectionConfig")]
         [HttpGet]
         public IActionResult GetSectionConfig(string nameSection)
         {
-            return Ok(new {settings = _settingsService.GetCurrentSettingsForSection(nameSection)});
+            return Ok(new {settings = _settingsService.GetSetting(nameSection)});
         }
 
         [ActionName("saveConfig")]
         [HttpPut]
         public IActionResult SaveConfig(ConfigurationDto configurationJson)
         {
-            _settingsService.SaveSettings(configurationJson);
+            _settingsService.SaveConfiguration(configurationJson);
             return NoContent();
         }
         
@@ -51,7 +51,7 @@ namespace Smev.WebApi
         [HttpPut]
         public IActionResult SaveSectionConfig(string sectionName, [FromBody] SmevConfigDto sectionConfig)
         {            
-            _settingsService.SaveSettingsForSection(sectionName, sectionConfig);
+            _settingsService.SetSetting(sectionName, sectionConfig);
             return NoContent();
         }
 

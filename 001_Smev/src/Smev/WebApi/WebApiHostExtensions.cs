@@ -37,16 +37,16 @@ public static class WebApiHostExtensions
         services.TryAddSingleton<IActionContextAccessor, ActionContextAccessor>();
         services
             .AddControllers(o => o.EnableEndpointRouting = true)
+            .AddNewtonsoftJson()
             .AddApplicationPart(Assembly.GetAssembly(typeof(WebApiHostExtensions)));
 
         services.Configure<SmevConfig>(configuration.GetSection("Configuration:SmevConfig"));
 
-        services.ConfigureSwaggerDocumentation(configuration);
         services.AddTransient<IStartable, DirectoryArchiver>();
         services.AddTransient<IMessageSink, SmtpMailSender>();
         services.AddTransient<IConfigurationStore, SettingsService>();
 
-        services.AddSingleton(_ => DependencyResolver.For(AkkaRunner.AkkaSystem));
+        services.AddSingleton(_ => DependencyResolver.For(SmevActorSystem.Current));
 
         return services;
     }
@@ -76,11 +76,11 @@ public static class WebApiHostExtensions
                 {
                     var webSocket = await context.WebSockets.AcceptWebSocketAsync();
 
-                    if (AkkaRunner.AkkaSystem != null)
+                    if (SmevActorSystem.Current != null)
                     {
-                        var webSocketActor = AkkaRunner.AkkaSystem.ActorOf(
+                        var webSocketActor = SmevActorSystem.Current.ActorOf(
                             Props.Create(() => new WebSocketActor(webSocket)));
-                        var eventStream = AkkaRunner.AkkaSystem.EventStream;
+                        var eventStream = SmevActorSystem.Current.EventStream;
 
                         eventStream.Subscribe(webSocketActor, typeof(IUIEvent));
                         eventStream.Subscribe(webSocketActor, typeof(EventArgs));
@@ -102,7 +102,7 @@ public static class WebApiHostExtensions
 
         app.UseWebApiEndpoints();
 
-        app.UseSwaggerDocumentation();
+        app.UseSwaggerExtension();
 
         return app;
     }

@@ -1,6 +1,8 @@
 namespace Smev.Server.Quartz
 {
     using global::Quartz;
+    using Microsoft.Extensions.Configuration;
+    using Microsoft.Extensions.DependencyInjection;
     using Smev.Server.Quartz.Jobs;
 
     /// <summary>

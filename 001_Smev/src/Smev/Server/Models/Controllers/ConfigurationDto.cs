@@ -49,6 +49,11 @@ namespace Smev.Server.Models.Controllers
         public WcfSettingDto? WcfSetting { get; set; }
 
         /// <summary>
+        /// Конфигурация архивации логов.
+        /// </summary>
+        public LogJobSetting? LogJobSetting { get; set; }
+
+        /// <summary>
         /// Доступ по параметрам.
         /// </summary>
         /// <param name="nameSection">Название секции.</param>

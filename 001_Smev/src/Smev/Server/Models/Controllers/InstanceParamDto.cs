@@ -1,6 +1,6 @@
 using Newtonsoft.Json.Converters;
 using System.ComponentModel.DataAnnotations;
-using System.Text.Json.Serialization;
+using Newtonsoft.Json;
 using VCLib.Smev.Services;
 using static VCLib.Smev.Services.LoggingMessageInspector;
 

@@ -8,6 +8,11 @@ namespace Smev.Server.Models.Controllers
     public class MailSettingsDto
     {
         /// <summary>
+        /// Адрес SMTP-сервера.
+        /// </summary>
+        public string? Host { get; set; }
+
+        /// <summary>
         /// С электронной почты.
         /// </summary>
         public string? From { get; set; }

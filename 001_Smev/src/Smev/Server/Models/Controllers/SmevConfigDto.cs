@@ -65,6 +65,16 @@ namespace Smev.Server.Models.Controllers
         public string? FtpAddress { get; set; }
 
         /// <summary>
+        /// Адрес веб-API сервиса.
+        /// </summary>
+        public string? Host { get; set; }
+
+        /// <summary>
+        /// Строка подключения к базе сообщений.
+        /// </summary>
+        public string? ConnectionString { get; set; }
+
+        /// <summary>
         /// Паузы между запросами к СМЭВ и директориям.
         /// </summary>
         /// <remarks>В миллисекундах.</remarks>

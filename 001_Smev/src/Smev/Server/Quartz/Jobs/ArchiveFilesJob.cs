@@ -42,7 +42,7 @@ namespace Smev.Server.Quartz.Jobs
             {
                 // Runs synchronously on the Quartz worker thread, so the returned task is already
                 // complete once archiving ends.
-                _archiveStorageFolderService.ArchiveSavedFiles();
+                _archiveStorageFolderService.Start();
             }
             catch (Exception ex)
             {

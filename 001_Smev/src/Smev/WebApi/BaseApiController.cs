@@ -1,0 +1,11 @@
+using Microsoft.AspNetCore.Mvc;
+
+namespace Smev.WebApi
+{
+    /// <summary>
+    /// Базовый контроллер веб-API.
+    /// </summary>
+    public abstract class BaseApiController : Controller
+    {
+    }
+}
