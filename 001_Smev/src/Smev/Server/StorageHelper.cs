@@ -59,8 +59,6 @@ namespace Smev.Server
 
             using (var xmlTextReader = new XmlTextReader(name))
             {
-                // Namespaces are turned off, so prefixed names are matched as plain text.
-                xmlTextReader.Namespaces = false;
                 xmlTextReader.DtdProcessing = DtdProcessing.Prohibit;
 
                 return (T)new XmlSerializer(typeof(T)).Deserialize(xmlTextReader);
