@@ -8,16 +8,22 @@ namespace Smev.Tests
 {
     /// <summary>
     /// The settings actions; each save rewrites the program's appsettings.json, which is put back
-    /// after the test.
+    /// and reloaded after the test.
     /// </summary>
     [Collection("host")]
-    public class SettingsTests : IDisposable
+    public class SettingsTests : IAsyncLifetime
     {
         private readonly ProgramHost _host;
 
         public SettingsTests(ProgramHost host) => _host = host;
 
-        public void Dispose() => _host.RestoreSettings();
+        public Task InitializeAsync() => Task.CompletedTask;
+
+        public async Task DisposeAsync()
+        {
+            _host.RestoreSettings();
+            await WaitForInputPath("Input");
+        }
 
         private async Task<JToken> Settings(string url) => JToken.Parse(await _host.Client.GetStringAsync(url))["settings"];
 
