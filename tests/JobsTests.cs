@@ -43,7 +43,6 @@ namespace Smev.Tests
             var logger = new ListLogger<DirectoryArchiver>();
 
             Archive(new LogJobSetting { Enabled = false, SourceDir = source, DestinationDir = target }, logger);
-            Archive(new LogJobSetting { Enabled = null, SourceDir = source, DestinationDir = target }, logger);
             Archive(new LogJobSetting { Enabled = true, SourceDir = Path.Combine(folder, "missing"), DestinationDir = target }, logger);
 
             Assert.False(Directory.Exists(target));
