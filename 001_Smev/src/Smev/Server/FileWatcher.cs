@@ -37,8 +37,8 @@ class FileWatcher
             {
                 var fileInfo = new FileInfo(file);
                 // WriteAsync waits while the channel is full, so one scan can stay here until
-                // consumers read.
-                await fileChannel.Writer.WriteAsync(new LoadFile { File = fileInfo, Content = null });
+                // consumers read or the token is cancelled.
+                await fileChannel.Writer.WriteAsync(new LoadFile { File = fileInfo, Content = null }, cancellationToken);
             }
         }
         catch (Exception e)
@@ -50,7 +50,7 @@ class FileWatcher
     public static async IAsyncEnumerable<LoadFile> GetNextFileAsync([EnumeratorCancellation] CancellationToken cancellationToken)
     {
         var mergedCancellationToken = new {cancellationToken};
-        await foreach (var file in fileChannel.Reader.ReadAllAsync())
+        await foreach (var file in fileChannel.Reader.ReadAllAsync(cancellationToken))
         {
             // AsyncLazy defers the read and copy until a consumer first awaits Content, and runs
             // them only once however many times it is awaited.
@@ -91,7 +91,12 @@ class FileWatcher
                             // The flag is set before reading, so a later call for the same
                             // LoadFile skips the loop and returns null.
                             loadFile.isReadedFileContent = true;
-                            while (await stream.ReadAsync(fileContentBytes, offset, remains).ConfigureAwait(false) > 0);
+                            int read;
+                            while (remains > 0 && (read = await stream.ReadAsync(fileContentBytes, offset, remains).ConfigureAwait(false)) > 0)
+                            {
+                                offset += read;
+                                remains -= read;
+                            }
                         }
 
                         if (fileContentBytes != null)
@@ -119,9 +124,10 @@ class FileWatcher
             }
             catch(Exception ex)
             {
-                // Every failure, including running out of retries, is only logged; the caller sees
-                // null or a partial array.
+                // Every failure, including running out of retries, is logged and the caller sees
+                // null, never a partial array.
                 Logger.LogError(ex.ToString());
+                fileContentBytes = null;
             }
 
             // This return sits inside the outer loop, so its body runs at most once per call.
@@ -171,7 +177,7 @@ class FileWatcher
     // Define the event handlers.
     private static void OnChanged(object sender, FileSystemEventArgs e)
     {
-        var task = Task.Run(() => ProduceFiles(WorkDir, Token), Token);
+        var task = Task.Run(() => ProduceFiles(Watcher.Path, Token), Token);
         var taskId = Guid.NewGuid();
         (Task, CancellationToken) taskTuple = (task, Token);
         ExecutingTasks.TryAdd(taskId, taskTuple);
