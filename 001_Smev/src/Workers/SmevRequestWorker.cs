@@ -24,12 +24,14 @@ namespace Workers
         {
             _logger = logger;
             _smevRequestWaitingConfig = smevRequestWaitingConfig;
-            // Each configuration change starts one more ExecuteAsync loop on the shared token;
-            // earlier loops keep running.
+            // Each configuration change cancels the running loop and starts a new ExecuteAsync loop
+            // on a fresh source.
             _smevRequestWaitingConfig.OnChange(_ =>
             {
                 _logger.LogInformation(
                     "Конфигурационный файл был изменен. Запускаем работу с новыми настройками");
+                _source.Cancel();
+                _source = new CancellationTokenSource();
                 var executionTask = ExecuteAsync(_source.Token);
                 var id = Guid.NewGuid();
                 var item = (executionTask, _source.Token);
@@ -57,20 +59,29 @@ namespace Workers
             await base.StartAsync(cancellationToken);
         }
 
+        public override async Task StopAsync(CancellationToken cancellationToken)
+        {
+            _source.Cancel();
+            await base.StopAsync(cancellationToken);
+        }
+
         protected override async Task ExecuteAsync(CancellationToken cancellationToken)
         {
-            // With no declarations loaded the loop spins without delay until the source is
-            // cancelled.
+            // The loop ends on host shutdown or when the source it started with is cancelled; with
+            // no declarations loaded it checks again every second.
+            using var source = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, _source.Token);
             do
             {
                 if (Configuration.SmevDeclarations != null)
                 {
                     // RequestInterval is in minutes, e.g. 5 gives a five-minute wait before each
-                    // pass; waiting on _source.Token means host shutdown does not end the wait.
-                    await Task.Delay(new TimeSpan(0, Configuration.SmevDeclarations.RequestInterval, 0), _source.Token);
+                    // pass.
+                    await Task.Delay(new TimeSpan(0, Configuration.SmevDeclarations.RequestInterval, 0), source.Token);
                     ProcessRequests(cancellationToken);
                 }
-            } while (!_source.IsCancellationRequested);
+                else
+                    await Task.Delay(TimeSpan.FromSeconds(1), source.Token);
+            } while (!source.IsCancellationRequested);
         }
 
         public void ProcessRequests(CancellationToken cancellationToken)
@@ -88,11 +99,9 @@ namespace Workers
         {
             var outputChannel = Channel.CreateUnbounded<SmevThreadInfo>();
 
-            // ForEach runs once per counted item, so each waiting item is written Count times
-            // over; the async lambdas are not awaited.
-            for (int i = 0; i < RequestWaiting.Count(Configuration.SmevDeclarations); i++)
-                RequestWaiting.ForEach(async x =>
-                    await outputChannel.Writer.WriteAsync(x, cancellationToken).ConfigureAwait(false));
+            // Each waiting item is written once; the async lambdas are not awaited.
+            RequestWaiting.ForEach(async x =>
+                await outputChannel.Writer.WriteAsync(x, cancellationToken).ConfigureAwait(false));
 
             return outputChannel;
         }
