@@ -164,7 +164,7 @@ public class DashboardController : BaseApiController
                         if (search[0].value.Contains(","))
                         {
                             var dts = search[0].value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                            query = Query.Between(search[0].field, GetBsonValue(search[0].field, dts[0]), GetBsonValue(search[0].field, dts[1]).AsDateTime.AddDays(1));
+                            query = Query.Between(search[0].field, GetBsonValue(search[0].field, dts[0]), GetBsonValue(search[0].field, dts[^1]).AsDateTime.AddDays(1));
                         }
                         else
                         {
@@ -204,7 +204,7 @@ public class DashboardController : BaseApiController
                                 {
                                     var dts = x.value.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                                     return Query.Between(x.field, GetBsonValue(x.field, dts[0]),
-                                        GetBsonValue(x.field, dts[1]).AsDateTime.AddDays(1));
+                                        GetBsonValue(x.field, dts[^1]).AsDateTime.AddDays(1));
                                 }
                                 return Query.EQ(x.field, GetBsonValue(x.field, x.value));
 
