@@ -49,9 +49,9 @@ namespace Archiving
                 // archived nor deleted.
                 var files = new DirectoryInfo(sourceDir).GetFiles();
                 
-                // Name has minute precision, e.g. "2024-05-01 13_07.zip"; two runs in the same
-                // minute hit an existing file and Create mode throws.
-                using (var archive = ZipFile.Open(Path.Combine(destinationDir, DateTime.Now.ToString("yyyy-MM-dd HH_mm") + ".zip"), ZipArchiveMode.Create))
+                // Name has minute precision, e.g. "2024-05-01 13_07.zip"; a second run in the same
+                // minute adds its files to the archive already there.
+                using (var archive = ZipFile.Open(Path.Combine(destinationDir, DateTime.Now.ToString("yyyy-MM-dd HH_mm") + ".zip"), ZipArchiveMode.Update))
                 {
                     foreach (var file in files)
                     {

@@ -32,8 +32,8 @@ namespace Mailing
             // throws to the caller.
             try
             {
-                var mailMessage = SetMailMessage(subject, text);
-                var smtpClient = CreateClient();
+                using var mailMessage = SetMailMessage(subject, text);
+                using var smtpClient = CreateClient();
 
                 // This is logged before Send, so it appears even when sending then fails.
                 _logger.LogInformation("Отправлено письмо");
