@@ -4,7 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Hosting.WindowsServices;
 using Microsoft.Extensions.Logging;
-using Profiles.Configuration2;
+using Profiles;
 using Serilog;
 using Smev.Server;
 using Smev.Server.Quartz;

@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server.Models.Controllers;
 using Smev.Server.Quartz;
 
-namespace Profiles.JobMetadata2
+namespace Profiles
 {
     public class JobMetadataProfile : Profile
     {

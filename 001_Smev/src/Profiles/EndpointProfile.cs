@@ -1,7 +1,7 @@
 using AutoMapper;
 using Smev.Server.Models.Controllers;
 
-namespace Profiles.Endpoint2
+namespace Profiles
 {
     public class EndpointProfile : Profile
     {

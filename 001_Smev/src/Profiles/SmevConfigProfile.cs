@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server;
 using Smev.Server.Models.Controllers;
 
-namespace Profiles.SmevConfig2
+namespace Profiles
 {
     public class SmevConfigProfile : Profile
     {

@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server.Models.Controllers;
 using Smev.Server.Quartz;
 
-namespace Profiles.JobMetadataConfig2
+namespace Profiles
 {
     public class JobMetadataConfigProfile : Profile
     {

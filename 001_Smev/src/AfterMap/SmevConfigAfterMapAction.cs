@@ -5,7 +5,7 @@ using Microsoft.Extensions.Options;
 using Smev.Server;
 using Smev.Server.Models.Controllers;
 
-namespace AfterMap.SmevConfig2
+namespace AfterMap
 {
     /// <summary>
     /// Overwrites WCF settings and endpoints with values read from the current configuration, so

@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server;
 using Smev.Server.Models.Controllers;
 
-namespace Profiles.WcfSetting2
+namespace Profiles
 {
     public class WcfSettingProfile : Profile
     {

@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server;
 using Smev.Server.Models.Controllers;
 
-namespace Profiles.InstanceParam2
+namespace Profiles
 {
     public class InstanceParamProfile : Profile
     {

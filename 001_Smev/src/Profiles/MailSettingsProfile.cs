@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server;
 using Smev.Server.Models.Controllers;
 
-namespace Profiles.MailSettings
+namespace Profiles
 {
     public class MailSettingsProfile : Profile
     {

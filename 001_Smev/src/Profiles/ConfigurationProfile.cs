@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server;
 using Smev.Server.Models.Controllers;
 
-namespace Profiles.Configuration2
+namespace Profiles
 {
     public class ConfigurationProfile : Profile
     {

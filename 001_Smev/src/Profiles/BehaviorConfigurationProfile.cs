@@ -2,7 +2,7 @@ using AutoMapper;
 using Smev.Server;
 using Smev.Server.Models.Controllers;
 
-namespace Profiles.BehaviorConfiguration2
+namespace Profiles
 {
     public class BehaviorConfigurationProfile : Profile
     {
