@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Smev.Server.Models.Controllers;
-using Smev.Server.Configuration2;
+using Smev.Server;
 using System;
 using System.Configuration;
 using System.IO;

@@ -1,6 +1,6 @@
 using Smev.Server.Models.Controllers;
 
-namespace Smev.Server.Configuration2
+namespace Smev.Server
 {
 	public interface IConfigurationStore
 	{

@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
-using Smev.Server.Configuration2;
+using Smev.Server;
 using Smev.Server.Models.Controllers;
 
 

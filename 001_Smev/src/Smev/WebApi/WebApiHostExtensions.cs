@@ -19,7 +19,6 @@ using Smev.Server.Actors;
 using Smev.Server.Interfaces;
 using Smev.Server.Lifecycle;
 using Smev.Server.Messaging;
-using Smev.Server.Configuration2;
 using Archiving;
 using Mailing;
 using Settings;
