@@ -1,14 +1,3 @@
-using LiteDB;
-using Microsoft.AspNetCore.Http;
-using Microsoft.Extensions.Logging;
-using Microsoft.Extensions.Options;
-using Newtonsoft.Json;
-using Smev.Server.Quartz;
-using System.Net.WebSockets;
-using VCLib.Smev;
-using VCLib.Smev.Services;
-
-
 namespace Smev.Server
 {
     internal class LoadFile
