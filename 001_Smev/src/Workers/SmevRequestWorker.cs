@@ -34,13 +34,12 @@ namespace Workers
                 _source = new CancellationTokenSource();
                 var executionTask = ExecuteAsync(_source.Token);
                 var id = Guid.NewGuid();
-                var item = (executionTask, _source.Token);
                 // The running task is registered under a new id so it can be tracked while alive.
-                ConsumerMessageControlQueueHolder.RequestQueues.TryAdd(id, item);
+                ConsumerMessageControlQueueHolder.RequestQueues.TryAdd(id, (executionTask, _source.Token));
 
                 // Removing the entry on completion keeps the holder from growing with finished
                 // loops.
-                item.Item1.ContinueWith(delegate
+                executionTask.ContinueWith(delegate
                     {
                         ConsumerMessageControlQueueHolder.RequestQueues.TryRemove(id, out _);
                     });

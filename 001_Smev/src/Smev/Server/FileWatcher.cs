@@ -49,12 +49,11 @@ class FileWatcher
 
     public static async IAsyncEnumerable<LoadFile> GetNextFileAsync([EnumeratorCancellation] CancellationToken cancellationToken)
     {
-        var mergedCancellationToken = new {cancellationToken};
         await foreach (var file in fileChannel.Reader.ReadAllAsync(cancellationToken))
         {
             // AsyncLazy defers the read and copy until a consumer first awaits Content, and runs
             // them only once however many times it is awaited.
-            var fileContentLazy = new AsyncLazy<byte[]>(async () => await GetFileContentAsync(file, mergedCancellationToken.cancellationToken).ConfigureAwait(false));
+            var fileContentLazy = new AsyncLazy<byte[]>(async () => await GetFileContentAsync(file, cancellationToken).ConfigureAwait(false));
             // Files are keyed by name alone, so a name already claimed is skipped even if it comes
             // back as a new file, which makes each name handed out once.
             if (!processingFiles.TryAdd(file.File.Name, file))
@@ -179,11 +178,10 @@ class FileWatcher
     {
         var task = Task.Run(() => ProduceFiles(Watcher.Path, Token), Token);
         var taskId = Guid.NewGuid();
-        (Task, CancellationToken) taskTuple = (task, Token);
-        ExecutingTasks.TryAdd(taskId, taskTuple);
+        ExecutingTasks.TryAdd(taskId, (task, Token));
         // The entry is removed whatever way the task ends, so ExecutingTasks holds only scans
         // still running.
-        taskTuple.Item1.ContinueWith(t => { ExecutingTasks.TryRemove(taskId, out var removedValue); });
+        task.ContinueWith(t => { ExecutingTasks.TryRemove(taskId, out _); });
     }
 
     public static void DisposeWatcher()

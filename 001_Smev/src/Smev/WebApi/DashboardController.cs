@@ -35,28 +35,25 @@ public class DashboardController : BaseApiController
 
         using (var db = new LiteDatabase(_connectionString))
         {
-            var cts = new
-            {
-                dt = DateTime.Now.Date,
-                dtMonth = DateTime.Now.Date.AddMonths(-1),
-                types = new List<string>(),
-            };
+            var dt = DateTime.Now.Date;
+            var dtMonth = DateTime.Now.Date.AddMonths(-1);
+            var types = new List<string>();
 
             var requests = db.GetCollection<SmevRequestInfo>("requests");
-            int dayLoad = requests.Count(x => x.CreateDate >= cts.dt);
-            int dayWorked = requests.Count(x => x.CreateDate >= cts.dt && x.Status == 0);
-            int dayError = requests.Count(x => x.CreateDate >= cts.dt && x.Status == 3);
+            int dayLoad = requests.Count(x => x.CreateDate >= dt);
+            int dayWorked = requests.Count(x => x.CreateDate >= dt && x.Status == 0);
+            int dayError = requests.Count(x => x.CreateDate >= dt && x.Status == 3);
 
-            int loadWeek = requests.Count(x => x.CreateDate >= cts.dt.AddDays(-7));
-            int weekWorked = requests.Count(x => x.CreateDate >= cts.dt.AddDays(-7) && x.Status == 0);
-            int weekError = requests.Count(x => x.CreateDate >= cts.dt.AddDays(-7) && x.Status == 3);
+            int loadWeek = requests.Count(x => x.CreateDate >= dt.AddDays(-7));
+            int weekWorked = requests.Count(x => x.CreateDate >= dt.AddDays(-7) && x.Status == 0);
+            int weekError = requests.Count(x => x.CreateDate >= dt.AddDays(-7) && x.Status == 3);
 
-            int loadMonth = requests.Count(x => x.CreateDate >= cts.dt.AddMonths(-1));
-            int monthWorked = requests.Count(x => x.CreateDate >= cts.dt.AddMonths(-1) && x.Status == 0);
-            int monthError = requests.Count(x => x.CreateDate >= cts.dt.AddMonths(-1) && x.Status == 3);
+            int loadMonth = requests.Count(x => x.CreateDate >= dt.AddMonths(-1));
+            int monthWorked = requests.Count(x => x.CreateDate >= dt.AddMonths(-1) && x.Status == 0);
+            int monthError = requests.Count(x => x.CreateDate >= dt.AddMonths(-1) && x.Status == 3);
 
-            var res = requests.Find(x => x.CreateDate >= cts.dtMonth).GroupBy((x) => x.CreateDate.Date).OrderBy((x) => x.Key);
-            cts.types.AddRange(requests.Find(x => x.CreateDate >= cts.dtMonth).GroupBy((x) => x.Name).OrderBy((x) => x.Key).Select((x) => x.Key).ToList());
+            var res = requests.Find(x => x.CreateDate >= dtMonth).GroupBy((x) => x.CreateDate.Date).OrderBy((x) => x.Key);
+            types.AddRange(requests.Find(x => x.CreateDate >= dtMonth).GroupBy((x) => x.Name).OrderBy((x) => x.Key).Select((x) => x.Key).ToList());
 
             results.Add("dayInfo", JToken.FromObject(new InfoCounter { countAll = dayLoad, countReceived = dayWorked, countError = dayError }));
             results.Add("weekInfo", JToken.FromObject(new InfoCounter { countAll = loadWeek, countReceived = weekWorked, countError = weekError }));
@@ -65,9 +62,9 @@ public class DashboardController : BaseApiController
             JArray meta = [];
             JArray data = [];
 
-            for (int i = 0; i < cts.types.Count; i++)
+            for (int i = 0; i < types.Count; i++)
             {
-                meta.Add(JToken.FromObject(new Alias { alias = $"f{i}", name = cts.types[i] }));
+                meta.Add(JToken.FromObject(new Alias { alias = $"f{i}", name = types[i] }));
             }
 
             results.Add("meta", meta);
@@ -79,9 +76,9 @@ public class DashboardController : BaseApiController
                 JObject row = [];
 
                 row.Add("dt", gr.Key.Date.ToString("dd.MM"));
-                for (int i = 0; i < cts.types.Count; ++i)
+                for (int i = 0; i < types.Count; ++i)
                 {
-                    var typeItem = typeGr.FirstOrDefault(x => x.Key == cts.types[i]);
+                    var typeItem = typeGr.FirstOrDefault(x => x.Key == types[i]);
 
                     row.Add($"f{i}", typeItem == null ? 0 : typeItem.Count());
                 }
@@ -319,6 +316,6 @@ public class DashboardController : BaseApiController
             return new BsonValue(value);
         }
 
-        throw new ArgumentException("" + fieldName);
+        throw new ArgumentException(fieldName);
     }
 }
