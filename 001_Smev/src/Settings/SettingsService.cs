@@ -38,13 +38,13 @@ namespace Settings
         /// <summary>
         /// значение параметра текущей конфигурации по имени
         /// </summary>
-        /// <param name="val"></param>
+        /// <param name="key"></param>
         /// <returns></returns>
-        public object GetSetting(string val)
+        public object GetSetting(string key)
         {
             // Values are read from the mapped DTO, so only names the DTO indexer knows are valid.
-            var smevDecl2 = _mapper.Map<ConfigurationDto>(_config.Value);
-            return smevDecl2[val];
+            var curConfigAsDto = _mapper.Map<ConfigurationDto>(_config.Value);
+            return curConfigAsDto[key];
         }
 
         /// <summary>

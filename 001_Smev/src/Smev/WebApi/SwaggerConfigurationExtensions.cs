@@ -31,18 +31,18 @@ namespace Smev.WebApi
             options.EnableAnnotations();
         }
     
-        public static IApplicationBuilder UseSwaggerExtension(this IApplicationBuilder hostBuilder)
+        public static IApplicationBuilder UseSwaggerExtension(this IApplicationBuilder app)
         {
-            hostBuilder.UseSwagger(c =>
+            app.UseSwagger(c =>
             {
                 // The document is served in Swagger 2.0 form instead of OpenAPI 3, for clients
                 // that only read version 2.
                 c.SerializeAsV2 = true;
             });
-            hostBuilder.UseSwaggerUI(c =>
+            app.UseSwaggerUI(c =>
                 c.SwaggerEndpoint("/swagger/v1/swagger.json", "SMEV Web API V1"));
 
-            return hostBuilder;
+            return app;
         }
 
         public static IWebHostBuilder ConfigureSwaggerServices(this IWebHostBuilder hostBuilder)

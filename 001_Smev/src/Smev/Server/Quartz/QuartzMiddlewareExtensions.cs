@@ -29,15 +29,15 @@ namespace Smev.Server.Quartz
 
             services.AddQuartz(options =>
             {
-                foreach (var table in jobMetadata.JobMetadataConfig)
+                foreach (var jobMetadataConfig in jobMetadata.JobMetadataConfig)
                 {
                     // JobType must be a type name Type.GetType can resolve from here, usually
                     // assembly-qualified; otherwise jobType is null and AddJob receives null.
-                    var jobType = Type.GetType(table.JobType!);
-                    options.AddJob(jobType!, null, x => x.ConfigureJob(table));
+                    var jobType = Type.GetType(jobMetadataConfig.JobType!);
+                    options.AddJob(jobType!, null, x => x.ConfigureJob(jobMetadataConfig));
                     // The trigger is tied to its job only by the name built the same way in
                     // ConfigureTrigger and ConfigureJob; both must stay identical.
-                    options.AddTrigger(x => x.ConfigureTrigger(table));
+                    options.AddTrigger(x => x.ConfigureTrigger(jobMetadataConfig));
                 }
             });
 
